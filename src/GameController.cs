@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using PlayFab;
 using PlayFab.ClientModels;
 using System.IO;
+using Analytics = UnityEngine.Analytics;
 
 /// <summary>
 /// Process-wide holder of player progress, unlocks and leaderboard access. It survives scene loads,

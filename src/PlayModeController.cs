@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Places the level either at the game panel for practice, starting at once, or below it at the
@@ -9,6 +10,8 @@ using UnityEngine;
 public class PlayModeController : MonoBehaviour  
 {
     public GameObject arenaMenu;
+    public GameObject startButton;
+    public GameObject homeButton;
     
     public GameObject levelControllerGameObject;
     
@@ -43,6 +46,43 @@ public class PlayModeController : MonoBehaviour
         } else
         {
             transform.position = arenaModeStartPosition;
+        }
+    }
+
+    /// <summary>
+    /// Takes the arena menu's taps: Start spends a trial and slides up to the game panel, Home goes
+    /// back to the main menu. Practice mode has no arena menu, and a slide takes no taps.
+    /// </summary>
+    void Update()
+    {
+        if (GameController.instance.isInPractiseMode || isIntransition)
+        {
+            return;
+        }
+
+        GameObject hitButton = Utility.FindHitGameObject(mainCamera);
+        if (hitButton == null)
+        {
+            return;
+        }
+
+        if (hitButton == startButton)
+        {
+            if (GameController.instance.GetArenaTrialNum() > 0)
+            {
+                AudioController.instance.PlayButtonTappedClip();
+                GameController.instance.DecrementArenaTrialNum(levelController.GetLevelIndex());
+                TransitionToGamePanel();
+            }
+            else
+            {
+                AudioController.instance.PlayButtonUninteractableClip();
+            }
+        }
+        else if (hitButton == homeButton)
+        {
+            AudioController.instance.PlayButtonTappedClip();
+            SceneManager.LoadScene("Main");
         }
     }
 
