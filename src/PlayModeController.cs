@@ -61,11 +61,6 @@ public class PlayModeController : MonoBehaviour
         }
 
         GameObject hitButton = Utility.FindHitGameObject(mainCamera);
-        if (hitButton == null)
-        {
-            return;
-        }
-
         if (hitButton == startButton)
         {
             if (GameController.instance.GetArenaTrialNum() > 0)

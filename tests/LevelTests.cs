@@ -93,7 +93,7 @@ public class LevelTests : GameTest
         Assert.Equal(-10, Find("Level1").transform.position.y);
         Assert.NotNull(Find("StartButton"));
 
-        Run("tap StartButton", "wait 0.5");
+        Run("tap StartButton", "tap StartButton", "wait 0.5");
         Assert.Equal(2, Profile.GetArenaTrialNum());
         Assert.Equal(0, Find("Level1").transform.position.y);
 
