@@ -153,12 +153,12 @@ public static class Scenes
             card.isCardResume = combo == "Resume";
             return card.gameObject;
         }).ToArray();
-        GameObject jump = store.cards[1];
-        GameObject[] badges = Enumerable.Range(1, 3).Select(n => Obj("JumpBadge" + n, jump.GetComponent<CardController>().tail, 0, 1.5f)).ToArray();
+        CardController jump = store.cards[1].GetComponent<CardController>();
+        GameObject[] badges = Enumerable.Range(1, 3).Select(n => Obj("JumpBadge" + n, jump.tail, 0, 1.5f)).ToArray();
         badges.ToList().ForEach(b => Sprite(b, b.name));
-        jump.GetComponent<CardController>().cardJumpBadgeLevel1 = badges[0];
-        jump.GetComponent<CardController>().cardJumpBadgeLevel2 = badges[1];
-        jump.GetComponent<CardController>().cardJumpBadgeLevel3 = badges[2];
+        jump.cardJumpBadgeLevel1 = badges[0];
+        jump.cardJumpBadgeLevel2 = badges[1];
+        jump.cardJumpBadgeLevel3 = badges[2];
 
         store.jumpUpgradeCard1 = Obj("JumpUpgradeCard1", null, 100, 0);
         Sprite(store.jumpUpgradeCard1, "JumpUpgrade2");

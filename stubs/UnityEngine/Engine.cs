@@ -66,7 +66,6 @@ namespace UnityEngine
             frame++;
             clock += deltaTime;
             Time.deltaTime = deltaTime;
-            Time.time = (float)clock;
             Input.touches = touches.ToArray();
             touches.Clear();
 
@@ -79,7 +78,7 @@ namespace UnityEngine
                 }
             }
 
-            List<MonoBehaviour> behaviours = SceneObjects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+            List<MonoBehaviour> behaviours = Behaviours();
             foreach (MonoBehaviour b in behaviours.Where(b => !b.started && Runs(b)))
             {
                 b.started = true;
@@ -111,11 +110,13 @@ namespace UnityEngine
         /// </summary>
         public static void SendPause(bool paused)
         {
-            foreach (MonoBehaviour b in SceneObjects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList())
+            foreach (MonoBehaviour b in Behaviours())
             {
                 Send(b, "OnApplicationPause", paused);
             }
         }
+
+        static List<MonoBehaviour> Behaviours() => SceneObjects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
 
         static bool Runs(Behaviour b) => b.awoken && b.enabled && b.gameObject.InScene && b.gameObject.activeInHierarchy;
 
