@@ -501,9 +501,6 @@ public class GameController : MonoBehaviour
     }
     public void UnlockComboJump()
     {
-        // This sends the event with Level1, and then SetComboJumpLevelNum(1) sends the same event
-        // with Level1 again.
-        Analytics.Analytics.CustomEvent("ComboJumpUnlocked", new Dictionary<string, object>() { { "LevelNum", "Level1" } });
         isComboJumpUnlocked = true;
 		SetComboJumpLevelNum(1);
     }

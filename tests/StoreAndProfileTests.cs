@@ -17,7 +17,9 @@ public class StoreAndProfileTests : GameTest
         Assert.False(Profile.IsComboJumpUnlocked());
 
         Profile.AddXpScore(10);
-        Assert.Contains("sound cardFlip", Run("tap UnlockButtonJump", "wait 0.5"));
+        string unlock = Run("tap UnlockButtonJump", "wait 0.5");
+        Assert.Contains("sound cardFlip", unlock);
+        Assert.Single(unlock.Split('\n'), line => line.Trim() == "analytics ComboJumpUnlocked LevelNum=Level1");
         Assert.True(Profile.IsComboJumpUnlocked());
         Assert.Equal(5, Profile.GetXpScore());
         Assert.NotNull(Find("CardJumpTail"));
