@@ -67,16 +67,15 @@ public class XPController : MonoBehaviour
     {
         // Moves half an offset per extra digit, so the number stays centred; 345 moves one full
         // offset.
-        for (int i = xpScore; i >= 10; i /= 10)
+        for (int i = Mathf.Min(xpScore, 9999); i >= 10; i /= 10)
         {
             Vector3 newPosition = transform.position;
             newPosition.x += offsetPositionX / 2f;
             transform.position = newPosition;
         }
 
-        // Scores above 9999 would index past the four digits or pass a two-digit value to the top
-        // digit.
-        int xp = xpScore;
+        // Capped at 9999, as in XPShower, because only four digits exist.
+        int xp = Mathf.Min(xpScore, 9999);
         bool hasToShow = false;
         if (xp >= 1000)
         {
