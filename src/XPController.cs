@@ -65,17 +65,17 @@ public class XPController : MonoBehaviour
 
     private IEnumerator ShowXPCoroutine()
     {
+        // Capped at 9999, as in XPShower, because only four digits exist.
+        int xp = Mathf.Min(xpScore, 9999);
         // Moves half an offset per extra digit, so the number stays centred; 345 moves one full
         // offset.
-        for (int i = Mathf.Min(xpScore, 9999); i >= 10; i /= 10)
+        for (int i = xp; i >= 10; i /= 10)
         {
             Vector3 newPosition = transform.position;
             newPosition.x += offsetPositionX / 2f;
             transform.position = newPosition;
         }
 
-        // Capped at 9999, as in XPShower, because only four digits exist.
-        int xp = Mathf.Min(xpScore, 9999);
         bool hasToShow = false;
         if (xp >= 1000)
         {
