@@ -69,9 +69,8 @@ public class GeomePuzzleController : MonoBehaviour
     /// </summary>
     bool IsCorrectTap(GameObject tappedButton)
     {
-        var num = tappedIds % 10;
-        var num2 = buttonToId[tappedButton] - num;
-        return (num2 == 1);
+        var lastTappedId = tappedIds % 10;
+        return buttonToId[tappedButton] - lastTappedId == 1;
     }
 
     void Update()
