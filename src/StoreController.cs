@@ -88,8 +88,8 @@ public class StoreController : MonoBehaviour
         float spawnPositionX = -(num - 1) * indicatorGapX / 2;
         for (int i = 0; i < num; i++)
         {
-            GameObject newDigitObject = (GameObject)Instantiate(indicatorPreFab, new Vector2(spawnPositionX, indicatorSpawnY), Quaternion.identity);
-            indexIndicators.Add(newDigitObject);
+            GameObject newIndicator = Instantiate(indicatorPreFab, new Vector2(spawnPositionX, indicatorSpawnY), Quaternion.identity);
+            indexIndicators.Add(newIndicator);
             spawnPositionX += indicatorGapX;
         }
 

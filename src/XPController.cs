@@ -22,7 +22,7 @@ public class XPController : MonoBehaviour
         float spawnPositionX = 0f;
         for (int i = 0; i < digitNum; i++)
         {
-            GameObject newDigitObject = (GameObject)Instantiate(digitPrefab, new Vector3(spawnPositionX, spawnPositionY, spawnPositionZ), Quaternion.identity);
+            GameObject newDigitObject = Instantiate(digitPrefab, new Vector3(spawnPositionX, spawnPositionY, spawnPositionZ), Quaternion.identity);
             newDigitObject.transform.parent = transform;
             digitControllers[i] = newDigitObject.GetComponent<DigitController>();
             spawnPositionX -= offsetPositionX;

@@ -22,7 +22,7 @@ public class XPShower : MonoBehaviour
         float spawnPositionX = transform.position.x;
         for (int i = 0; i < digitNum; i++)
         {
-            GameObject newDigitObject = (GameObject)Instantiate(digitPrefab, new Vector2(spawnPositionX, spawnPositionY), Quaternion.identity);
+            GameObject newDigitObject = Instantiate(digitPrefab, new Vector2(spawnPositionX, spawnPositionY), Quaternion.identity);
             newDigitObject.SetActive(false);
             newDigitObject.transform.parent = transform;
             digits[i] = newDigitObject;
