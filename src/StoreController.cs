@@ -35,7 +35,7 @@ public class StoreController : MonoBehaviour
     private Camera mainCamera;
     private bool isInCardTransition;
     private int currentCardIndex;
-    private float elapsedTimeSincePreviewTransitionStarts;
+    private float elapsedTimeSinceCardTransitionStarts;
     private List<GameObject> indexIndicators = new List<GameObject>();
     private List<GameObject> allCards = new List<GameObject>();
     private bool isWatchAdButtonClickable;
@@ -292,8 +292,8 @@ public class StoreController : MonoBehaviour
         // The index moves after a one-frame wait, and the time from that frame counts toward the
         // slide.
         IncrementCurrentCardIndex();
-        elapsedTimeSincePreviewTransitionStarts += Time.deltaTime;
-        while (elapsedTimeSincePreviewTransitionStarts < cardTransitionTime)
+        elapsedTimeSinceCardTransitionStarts += Time.deltaTime;
+        while (elapsedTimeSinceCardTransitionStarts < cardTransitionTime)
         {
 
             foreach (GameObject card in allCards)
@@ -303,7 +303,7 @@ public class StoreController : MonoBehaviour
                 card.transform.position = newPosition;
             }
             yield return null;
-            elapsedTimeSincePreviewTransitionStarts += Time.deltaTime;
+            elapsedTimeSinceCardTransitionStarts += Time.deltaTime;
         }
 
         for (int i = 0; i < allCards.Count; i++)
@@ -316,7 +316,7 @@ public class StoreController : MonoBehaviour
 
         allCards[currentCardIndex].transform.localScale = enlargedScale;
         // Elapsed time is reset here because the next shift adds onto this field.
-        elapsedTimeSincePreviewTransitionStarts = 0f;
+        elapsedTimeSinceCardTransitionStarts = 0f;
         isInCardTransition = false;
     }
 
@@ -335,9 +335,9 @@ public class StoreController : MonoBehaviour
         Vector3 newPosition = allCards[currentCardIndex].transform.position;
         newPosition.x = -offsetPositionXForCards;
         allCards[currentCardIndex].transform.position = newPosition;
-        elapsedTimeSincePreviewTransitionStarts += Time.deltaTime;
+        elapsedTimeSinceCardTransitionStarts += Time.deltaTime;
 
-        while (elapsedTimeSincePreviewTransitionStarts < cardTransitionTime)
+        while (elapsedTimeSinceCardTransitionStarts < cardTransitionTime)
         {
             foreach (GameObject card in allCards)
             {
@@ -346,7 +346,7 @@ public class StoreController : MonoBehaviour
                 card.transform.position = newPosition;
             }
             yield return null;
-            elapsedTimeSincePreviewTransitionStarts += Time.deltaTime;
+            elapsedTimeSinceCardTransitionStarts += Time.deltaTime;
         }
 
         for (int i = 0; i < allCards.Count; i++)
@@ -358,7 +358,7 @@ public class StoreController : MonoBehaviour
         }
 
         allCards[currentCardIndex].transform.localScale = enlargedScale;
-        elapsedTimeSincePreviewTransitionStarts = 0f;
+        elapsedTimeSinceCardTransitionStarts = 0f;
         isInCardTransition = false;
     }
 }
