@@ -199,13 +199,13 @@ public class CardController : MonoBehaviour
         head.SetActive(false);
         tail.SetActive(true);
 
-        bool isFistEnter = true;
+        bool isFirstEnter = true;
         while (elapsedTimeSinceUnlockTransition < unlockTransitionTime)
         {
             Vector3 scale = transform.localScale;
-            if (isFistEnter)
+            if (isFirstEnter)
             {
-                isFistEnter = false;
+                isFirstEnter = false;
                 // The first frame of the second half sets the width from the time overshoot past
                 // the midpoint, so the width does not stay at a negative leftover.
                 scale.x = (elapsedTimeSinceUnlockTransition - unlockTransitionTime / 2f) * scaleSpeed;
